@@ -45,13 +45,9 @@ namespace Melteria.UserManagement.Patient
         Task<IRemoteStreamContent> ExportAsync(GetPatientListDto input);
     }
 
-    public class PatientAppService : UserManagementAppService<Patient, PatientDto, CreateUpdatePatientDto, GetPatientListDto>, IPatientAppService
+    public class PatientAppService(UserManagementDbContext dbContext)
+        : UserManagementAppService<Patient, PatientDto, CreateUpdatePatientDto, GetPatientListDto>(dbContext), IPatientAppService
     {
-        public PatientAppService(UserManagementDbContext dbContext)
-            : base(dbContext)
-        {
-        }
-
         public Task<List<Guid>> GetPatientIdsWithMobileAsync(string input)
         {
             return Entities.Where(x => x.Mobile == input).Select(x => x.Id).ToListAsync();

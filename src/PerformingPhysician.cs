@@ -30,15 +30,10 @@ namespace Melteria.UserManagement.PerformingPhysician
         Task<List<SelectTwoDto<Guid>>> GetSelectTwoListUserIdsAsync();
     }
 
-    public class PerformingPhysicianAppService
-        : UserManagementAppService<PerformingPhysician, PerformingPhysicianDto, CreateUpdatePerformingPhysicianDto, GetPerformingPhysicianListDto>,
+    public class PerformingPhysicianAppService(UserManagementDbContext dbContext)
+        : UserManagementAppService<PerformingPhysician, PerformingPhysicianDto, CreateUpdatePerformingPhysicianDto, GetPerformingPhysicianListDto>(dbContext),
         IPerformingPhysicianAppService
     {
-        public PerformingPhysicianAppService(UserManagementDbContext dbContext)
-            : base(dbContext)
-        {
-        }
-
         public Task<List<SelectTwoDto<Guid>>> GetSelectTwoListAsync()
         {
             return GetSelectTwoListAsync(x => x.IsActive);

@@ -32,32 +32,19 @@ namespace Melteria.UserManagement.ReferringPhysician
         Task<bool> MergeReferringPhysicianAsync(List<Guid> deActivatedIds, Guid activatedId);
     }
 
-    public class ReferringPhysicianAppService
-        : UserManagementAppService<ReferringPhysician, ReferringPhysicianDto, CreateUpdateReferringPhysicianDto, GetReferringPhysicianListDto>,
+    public class ReferringPhysicianAppService(UserManagementDbContext dbContext)
+        : UserManagementAppService<ReferringPhysician, ReferringPhysicianDto, CreateUpdateReferringPhysicianDto, GetReferringPhysicianListDto>(dbContext),
         IReferringPhysicianAppService
     {
-        public ReferringPhysicianAppService(UserManagementDbContext dbContext)
-            : base(dbContext)
-        {
-        }
-
         public async Task<string> GetPhysicianNotesAsync(Guid id)
         {
             return (await GetEntityAsync(id)).Notes ?? string.Empty;
         }
 
-        /// <summary>
-        /// Without ids, every active physician; with ids, just those, active or not.
-        /// </summary>
         public Task<List<SelectTwoDto<Guid>>> GetReferringPhysicianSelectListAsync(List<string>? ids)
         {
-            if (ids == null || ids.Count == 0)
-            {
-                return GetSelectTwoListAsync(x => x.IsActive);
-            }
-
-            var guids = ids.Select(Guid.Parse).ToList();
-            return GetSelectTwoListAsync(x => guids.Contains(x.Id));
+            var guids = ids?.Select(Guid.Parse).ToList() ?? [];
+            return GetSelectTwoListAsync(x => guids.Count == 0 ? x.IsActive : guids.Contains(x.Id));
         }
 
         public async Task<bool> MergeReferringPhysicianAsync(List<Guid> deActivatedIds, Guid activatedId)

@@ -16,7 +16,7 @@ namespace Melteria.UserManagement
         public bool IsActive { get; set; }
     }
 
-    public abstract class UserManagementEntityDto
+    public class UserManagementEntityDto
     {
         public Guid Id { get; set; }
 
@@ -40,9 +40,6 @@ namespace Melteria.UserManagement
         public int MaxResultCount { get; set; } = 10;
     }
 
-    /// <summary>
-    /// What patients, performing physicians and referring physicians share.
-    /// </summary>
     public interface IUserManagementAppService<TEntityDto, TCreateUpdateDto, TGetListDto>
     {
         Task<PagedResultDto<TEntityDto>> GetListAsync(TGetListDto input);
@@ -62,21 +59,16 @@ namespace Melteria.UserManagement
         Task DeactivateAsync(Guid id);
     }
 
-    public abstract class UserManagementAppService<TEntity, TEntityDto, TCreateUpdateDto, TGetListDto>
+    public abstract class UserManagementAppService<TEntity, TEntityDto, TCreateUpdateDto, TGetListDto>(UserManagementDbContext dbContext)
         : IUserManagementAppService<TEntityDto, TCreateUpdateDto, TGetListDto>, ITransientDependency
         where TEntity : UserManagementEntity, new()
         where TEntityDto : new()
         where TCreateUpdateDto : notnull
         where TGetListDto : GetUserManagementListDto
     {
-        protected UserManagementDbContext DbContext { get; }
+        protected UserManagementDbContext DbContext { get; } = dbContext;
 
         protected DbSet<TEntity> Entities => DbContext.Set<TEntity>();
-
-        protected UserManagementAppService(UserManagementDbContext dbContext)
-        {
-            DbContext = dbContext;
-        }
 
         public async Task<PagedResultDto<TEntityDto>> GetListAsync(TGetListDto input)
         {
@@ -135,7 +127,7 @@ namespace Melteria.UserManagement
 
         protected IQueryable<TEntity> Filter(string? filter)
         {
-            return string.IsNullOrEmpty(filter) ? Entities : Entities.Where(x => x.Name.ToLower().Contains(filter.ToLower()));
+            return Entities.Where(x => x.Name.ToLower().Contains((filter ?? "").ToLower()));
         }
 
         protected Task<List<SelectTwoDto<Guid>>> GetSelectTwoListAsync(Expression<Func<TEntity, bool>> predicate)
@@ -146,7 +138,7 @@ namespace Melteria.UserManagement
 
         protected async Task<TEntity> GetEntityAsync(Guid id)
         {
-            return await Entities.FindAsync(id) ?? throw new KeyNotFoundException($"There is no {typeof(TEntity).Name} with id {id}.");
+            return await Entities.FindAsync(id) ?? throw new KeyNotFoundException(typeof(TEntity).Name + " " + id);
         }
 
         protected static TEntityDto MapToDto(TEntity entity)
@@ -154,12 +146,10 @@ namespace Melteria.UserManagement
             return Map(entity, new TEntityDto());
         }
 
-        /// <summary>
-        /// Copies the properties that both types have by name, as ABP's object mapper does by convention.
-        /// </summary>
+        // Copies the properties that both types have, by name, as ABP's object mapper does.
         protected static T Map<T>(object source, T destination)
         {
-            foreach (var property in typeof(T).GetProperties().Where(p => p.CanWrite))
+            foreach (var property in typeof(T).GetProperties())
             {
                 var sourceProperty = source.GetType().GetProperty(property.Name);
                 if (sourceProperty != null)
@@ -172,13 +162,8 @@ namespace Melteria.UserManagement
         }
     }
 
-    public class UserManagementDbContext : DbContext
+    public class UserManagementDbContext(DbContextOptions<UserManagementDbContext> options) : DbContext(options)
     {
-        public UserManagementDbContext(DbContextOptions<UserManagementDbContext> options)
-            : base(options)
-        {
-        }
-
         public DbSet<Patient.Patient> Patients => Set<Patient.Patient>();
 
         public DbSet<PerformingPhysician.PerformingPhysician> PerformingPhysicians => Set<PerformingPhysician.PerformingPhysician>();

@@ -1,5 +1,4 @@
-// Stand-in for the ABP packages that are not served here (Volo.Abp.AspNetCore.Mvc, Volo.Abp.Localization,
-// Volo.Abp.Ddd.Application.Contracts, Volo.Abp.UI): only the members this project calls.
+// Stand-in for the ABP packages that are not served here: only the members this project calls.
 using System.Reflection;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ApplicationModels;
@@ -88,18 +87,15 @@ namespace Volo.Abp.Localization
     {
         public LocalizationResource Get<TResource>()
         {
-            TryAdd(typeof(TResource), new LocalizationResource());
-            return this[typeof(TResource)];
+            return this.GetOrAdd(typeof(TResource), () => new LocalizationResource());
         }
     }
 
-    public class LocalizationResource
+    public class LocalizationResource : List<Type>
     {
-        public List<Type> BaseResourceTypes { get; } = new();
-
         public LocalizationResource AddBaseTypes(params Type[] types)
         {
-            BaseResourceTypes.AddRange(types);
+            AddRange(types);
             return this;
         }
     }
@@ -118,6 +114,6 @@ namespace Volo.Abp.Application.Dtos
     {
         public long TotalCount { get; set; }
 
-        public IReadOnlyList<T> Items { get; set; } = new List<T>();
+        public IReadOnlyList<T> Items { get; set; } = [];
     }
 }
