@@ -10,7 +10,7 @@ using Volo.Abp.Modularity;
 namespace Melteria.UserManagement
 {
     [DependsOn(
-        typeof(sharedHttpApiModule),
+        typeof(SharedHttpApiModule),
         typeof(MasterdataHttpApiModule),
         typeof(UserManagementApplicationContractsModule),
         typeof(AbpAspNetCoreMvcModule))]

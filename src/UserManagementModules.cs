@@ -2,7 +2,7 @@ using Volo.Abp.Modularity;
 
 namespace Melteria.Shared
 {
-    public class sharedHttpApiModule : AbpModule
+    public class SharedHttpApiModule : AbpModule
     {
     }
 }
